@@ -1,0 +1,10 @@
+namespace MidaTor.AddinInterface
+{
+    /// <summary>
+    /// A runnable add-in command.
+    /// </summary>
+    public interface ICommand
+    {
+        void Run();
+    }
+}

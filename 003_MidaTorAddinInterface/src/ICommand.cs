@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+
+
+namespace MidaTor.AddinInterface
+{
+    public interface ICommand
+    {
+        /// <summary>
+        /// Takes no arguments and returns nothing.
+        /// </summary>
+        void Run();
+    }
+}
