@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 using System.IO;
 using System.Text;
 using MidaTor.Core.FileFormat.UMD;

@@ -8,7 +8,7 @@ using System.Reflection;
 using Core=MidaTor.Core;
 using AddinInterface=MidaTor.AddinInterface;
 using Resources=MidaTor.Resources;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace MidaTor
 {
@@ -22,7 +22,7 @@ namespace MidaTor
 		private MainMenu mainMenu1;
 		private System.Windows.Forms.StatusBar statusBar1;
 		private System.Windows.Forms.ImageList imageList1;
-		private WeifenLuo.WinFormsUI.DockPanel dockPanel1;
+		private WeifenLuo.WinFormsUI.Docking.DockPanel dockPanel1;
 		private System.ComponentModel.IContainer components;
 
 		private static frmMain _frm=null;
@@ -85,6 +85,7 @@ namespace MidaTor
 			// Must run before LoadToolBar, because BuildToolBar gives each bar this shared list
 			// and adds icons to it.
 			imageList1=ImageListManager.GetInstance().BarImageList;
+			InitAddins();
 			LoadMenu();
 			LoadToolBar();
 
@@ -94,7 +95,7 @@ namespace MidaTor
 
 			//加载文件列表
 			frmWorkFolder frm=new frmWorkFolder();
-			frm.Show(dockPanel1,WeifenLuo.WinFormsUI.DockState.DockBottom);
+			frm.Show(dockPanel1,WeifenLuo.WinFormsUI.Docking.DockState.DockBottom);
 
 			Toolkit.SetCusorWait(false);
 		}
@@ -235,7 +236,8 @@ namespace MidaTor
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmMain));
 			this.mainMenu1 = new System.Windows.Forms.MainMenu(this.components);
 			this.statusBar1 = new System.Windows.Forms.StatusBar();
-			this.dockPanel1 = new WeifenLuo.WinFormsUI.DockPanel();
+			this.dockPanel1 = new WeifenLuo.WinFormsUI.Docking.DockPanel();
+			this.dockPanel1.Theme = new PlainDockTheme();
 			this.SuspendLayout();
 			// 
 			// statusBar1
@@ -420,7 +422,7 @@ namespace MidaTor
 			addins=new ArrayList();
 			for(int j=0;j<files.Length;j++)
 			{
-				Core.Addin.DefaultAddin addin=new Core.Addin.DefaultAddin();
+				Core.Addin.DefaultAddin addin=new Core.Addin.DefaultAddin(files[j]);
 				addin.Build();
 				addins.Add(addin);
 				

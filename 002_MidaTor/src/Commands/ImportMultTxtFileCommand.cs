@@ -3,7 +3,6 @@ using MidaTor.AddinInterface;
 using System.Windows.Forms;
 using System.IO;
 using System.Collections;
-using UMDTools=MidaTor.Core.Tools.UMD;
 using UMD=MidaTor.Core.FileFormat.UMD;
 using Core=MidaTor.Core;
 
