@@ -2,6 +2,7 @@
 // 这个最简单的主题照搬新 DockPanel 自带的各个工厂，只为让文档窗体能够显示；
 // 文档没有标签页和标题栏，这是替身的局限。
 using System;
+using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace MidaTor
@@ -30,7 +31,8 @@ namespace MidaTor
 		}
 
 		/// <summary>
-		/// Mono 不按 Region 裁剪自动隐藏条，它会盖住底部的窗格，所以建好后放到最底层
+		/// 处理 Mono 下的两个问题：Mono 不按 Region 裁剪自动隐藏条，它会盖住底部的窗格，所以建好后放到最底层；
+		/// Mono 下没有焦点钩子，再显示一个文档时 ActiveDocument 不变，所以显示之后让停靠面板重新计算
 		/// </summary>
 		private class AutoHideStripFactory : DockPanelExtender.IAutoHideStripFactory
 		{
@@ -45,6 +47,11 @@ namespace MidaTor
 			{
 				AutoHideStripBase strip=inner.CreateAutoHideStrip(panel);
 				strip.HandleCreated+=delegate { strip.SendToBack(); };
+				panel.ContentAdded+=delegate
+				{
+					if(panel.IsHandleCreated)
+						panel.BeginInvoke(new MethodInvoker(delegate { panel.SuspendLayout(true); panel.ResumeLayout(true,true); }));
+				};
 				return strip;
 			}
 		}

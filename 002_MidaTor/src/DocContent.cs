@@ -450,6 +450,9 @@ namespace MidaTor
                             // selection changes. The handler then saves the text box into that old
                             // chapter, not into the new empty one.
                             curChapter += 1;
+                            // Mono's list box keeps the selected index on insert instead of following the
+                            // old chapter; selecting it again makes the handler save the text box there.
+                            listBox1.SelectedIndex = curChapter;
                             listBox1.SelectedIndex = curChapter-1;
                             textBox1.Text = "";
                             textBox1.Focus();

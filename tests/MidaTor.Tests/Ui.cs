@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using MidaTor;
 using Xunit;
@@ -12,39 +13,58 @@ using Xunit;
 namespace MidaTor.Tests
 {
     /// <summary>
-    /// Starts the real main window once, as Program.Main does, on its own UI thread, and runs test
-    /// steps there; answers the modal dialogs that the steps open.
+    /// Runs a test in a program process of its own: started with mono like MidaTor.exe, from the
+    /// folder that holds the program and its add-in file, with the real main window, as Program.Main
+    /// makes it. The test host's own folder and entry assembly are not the program's.
     /// </summary>
     internal static class Ui
     {
-        private static frmMain main;
+        private static bool inProgram;
 
-        public static frmMain Main => main;
+        public static frmMain Window => frmMain.GetInstance();
 
-        public static void Run(Action step)
+        /// <summary>True when this call ran the calling test in a program process, where it passed.</summary>
+        public static bool RanInProgram(object test, [CallerMemberName] string method = null)
         {
-            if (main == null)
+            if (inProgram)
+                return false;
+            var start = new ProcessStartInfo("mono", $"\"{typeof(Ui).Assembly.Location}\" {test.GetType().FullName} {method}")
             {
-                var ready = new ManualResetEvent(false);
-                var thread = new Thread(() =>
-                {
-                    main = frmMain.GetInstance();
-                    main.Load += (s, e) => ready.Set();
-                    Application.Run(main);
-                });
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.IsBackground = true;
-                thread.Start();
-                Assert.True(ready.WaitOne(30000), "main window did not load");
+                UseShellExecute = false,
+                RedirectStandardError = true,
+                RedirectStandardOutput = true,
+            };
+            using (var p = Process.Start(start))
+            {
+                p.StandardOutput.ReadToEndAsync();
+                string error = p.StandardError.ReadToEndAsync().Result;
+                Assert.True(p.WaitForExit(120000), "the program did not end");
+                Assert.True(p.ExitCode == 0, error);
             }
-            Exception error = null;
-            main.Invoke((MethodInvoker)delegate
+            return true;
+        }
+
+        public static int Main(string[] args)
+        {
+            inProgram = true;
+            int code = 1;
+            frmMain main = frmMain.GetInstance();
+            main.Shown += delegate
             {
-                try { step(); }
-                catch (Exception ex) { error = ex; }
-            });
-            if (error != null)
-                throw new Exception(error.Message, error);
+                try
+                {
+                    object test = Activator.CreateInstance(Type.GetType(args[0]));
+                    test.GetType().GetMethod(args[1]).Invoke(test, null);
+                    code = 0;
+                }
+                catch (TargetInvocationException ex)
+                {
+                    Console.Error.WriteLine(ex.InnerException);
+                }
+                Application.Exit();
+            };
+            Application.Run(main);
+            return code;
         }
 
         /// <summary>Runs each answer on the next modal dialog that opens, in order.</summary>
