@@ -53,6 +53,33 @@ namespace MidaTor.Tests
         }
 
         [Fact]
+        public void ImportMakesOneChapterPerTextFileInChapterNumberOrder()
+        {
+            if (Ui.RanInProgram(this))
+                return;
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (var (name, text) in new[] { ("第二章", "乙"), ("第十章", "癸"), ("第一章", "甲") })
+                File.WriteAllText(Path.Combine(folder, name + ".txt"), text, Encoding.Default);
+            Ui.Window.CurFolder = folder;
+            Ui.Answer(form =>
+            {
+                Ui.All<TextBox>(form).First(t => t.Name == "txtTitle").Text = "合集";
+                Ui.All<TextBox>(form).First(t => t.Name == "txtAuthor").Text = "某人";
+                Ui.Click(form, "确定");
+            }, files =>
+            {
+                Ui.All<ComboBox>(files).First(c => c.Text == "").Text = "\"第二章.txt\" \"第十章.txt\" \"第一章.txt\"";
+                Ui.Click(files, "Open");
+            });
+            new ImportMultTxtFileCommand().Run();
+
+            Assert.Equal("合集", Active.Text);
+            var chapters = Active.UMDFile.Chapters;
+            Assert.Equal(new[] { "第一章:甲", "第二章:乙", "第十章:癸" }, Enumerable.Range(0, chapters.Count).Select(i => chapters[i].Title + ":" + chapters[i].Content));
+        }
+
+        [Fact]
         public void ChapterBarAddsInsertsRenamesAndDeletesInStepWithTheBook()
         {
             if (Ui.RanInProgram(this))
@@ -117,6 +144,62 @@ namespace MidaTor.Tests
             Assert.NotSame(content, Active);
             Assert.Equal(("斗破苍穹", "补上的作者"), (Active.UMDFile.Title, Active.UMDFile.Author));
             Assert.Equal("第一行\r\n第二行", Active.ContentTextBox.Text.Replace("\r\n", "\n").Replace("\n", "\r\n"));
+        }
+
+        [Fact]
+        public void SaveAsWritesTheBookUnderTheChosenName()
+        {
+            if (Ui.RanInProgram(this))
+                return;
+            var content = Show(UmdFileTests.Book("第一章", "正文"));
+            string path = UmdFileTests.TempFile(".umd");
+            Ui.Answer(files =>
+            {
+                Ui.All<ComboBox>(files).First(c => c.Text == "").Text = path;
+                Ui.Click(files, "Save");
+            });
+            new SaveAsFileCommand().Run();
+
+            Assert.Equal(path, content.FileName);
+            var read = new UMDFileManager();
+            read.Read(path);
+            Assert.Equal("第一章:正文", read.Chapters[0].Title + ":" + read.Chapters[0].Content);
+        }
+
+        [Fact]
+        public void OpenCommandsOpenABookAndATextFileFromTheFileDialog()
+        {
+            if (Ui.RanInProgram(this))
+                return;
+            string book = UmdFileTests.TempFile(".umd"), text = UmdFileTests.TempFile(".txt");
+            UmdFileTests.Book("第一章", "正文").WriteFile(book);
+            File.WriteAllText(text, "便条", Encoding.Default);
+            void Choose(Form files, string path)
+            {
+                Ui.All<ComboBox>(files).First(c => c.Text == "").Text = path;
+                Ui.Click(files, "Open");
+            }
+            Ui.Answer(files => Choose(files, book));
+            new OpenFileCommand().Run();
+            Assert.Equal("第一章", Active.UMDFile.Chapters[0].Title);
+
+            string shown = null;
+            Ui.Answer(files => Choose(files, text), editor =>
+            {
+                shown = Ui.All<TextBox>(editor).First().Text;
+                Ui.Click(editor, "关闭");
+            });
+            new OpenFileEXCommand().Run();
+            Assert.Equal("便条", shown);
+        }
+
+        [Fact]
+        public void ExitClosesTheMainWindow()
+        {
+            if (Ui.RanInProgram(this))
+                return;
+            new ExitCommand().Run();
+            Assert.True(Ui.Window.IsDisposed);
         }
 
         [Fact]
