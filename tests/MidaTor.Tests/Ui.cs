@@ -28,6 +28,9 @@ namespace MidaTor.Tests
         {
             if (inProgram)
                 return false;
+            // Keeps the test host connected to the display, so that the X server does not reset
+            // (and refuse connections) each time the last program process ends.
+            Assert.NotNull(Screen.PrimaryScreen);
             var start = new ProcessStartInfo("mono", $"\"{typeof(Ui).Assembly.Location}\" {test.GetType().FullName} {method}")
             {
                 UseShellExecute = false,
