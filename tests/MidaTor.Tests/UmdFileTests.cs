@@ -63,6 +63,27 @@ namespace MidaTor.Tests
         }
 
         [Fact]
+        public void PageOffsetChunkAndItsBlockAreSkipped()
+        {
+            string path = TempFile(".umd");
+            Book("第一章", "甲\r\n乙", "第二章", "丙").WriteFile(path);
+            byte[] bytes = File.ReadAllBytes(path);
+            var paged = new MemoryStream();
+            paged.Write(bytes, 0, bytes.Length - 9);
+            paged.Write(new byte[] { (byte)'#', 0x87, 0, 1, 11, 0x10, 0xB0, 1, 0x30, 0, 0 }, 0, 11);
+            paged.Write(new byte[] { (byte)'$', 1, 0x30, 0, 0, 25, 0, 0, 0 }, 0, 9);
+            paged.Write(new byte[16] { 0, 0, 0, 0, 8, 0, 0, 0, 16, 0, 0, 0, 24, 0, 0, 0 }, 0, 16);
+            paged.Write(bytes, bytes.Length - 9, 5);
+            paged.Write(BitConverter.GetBytes((uint)paged.Length + 4), 0, 4);
+            File.WriteAllBytes(path, paged.ToArray());
+
+            var read = new UMDFileManager();
+            read.Read(path);
+            Assert.Equal(("斗破苍穹", 2), (read.Title, read.Chapters.Count));
+            Assert.Equal(("第一章", "甲\r\n乙", "丙"), (read.Chapters[0].Title, read.Chapters[0].Content, read.Chapters[1].Content));
+        }
+
+        [Fact]
         public void BookWithoutTitleOrAuthorIsRefusedAndNoFileIsLeft()
         {
             string path = TempFile(".umd");

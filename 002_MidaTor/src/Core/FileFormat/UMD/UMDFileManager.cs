@@ -129,6 +129,7 @@ namespace MidaTor.Core.FileFormat.UMD
 							case 0x83:
 							case 0x84:announced[BitConverter.ToUInt32(file,pos+5)]=type;break;
 							case 0x82:announced[BitConverter.ToUInt32(file,pos+6)]=type;break;
+							case 0x87:announced[BitConverter.ToUInt32(file,pos+length-4)]=type;break;	//页码偏移，读取时跳过
 						}
 						pos+=length;
 					}
