@@ -192,6 +192,7 @@ namespace MidaTor
         /// <param name="encode"></param>
         public void SaveAsFile(string txtFileName,Encoding encode)
         {
+            SaveTextBoxToChapter();
             umdFile.SaveAsTxtFile(txtFileName,encode);
         }
         /// <summary>

@@ -207,7 +207,7 @@ namespace MidaTor.Tests
         {
             if (Ui.RanInProgram(this))
                 return;
-            Show(UmdFileTests.Book("第一章", "正文"));
+            Show(UmdFileTests.Book("第一章", "正文")).ContentTextBox.Text = "改过的正文";
             string path = UmdFileTests.TempFile(".txt");
             Ui.Answer(form =>
             {
@@ -218,7 +218,7 @@ namespace MidaTor.Tests
                 Ui.Click(form, "保存");
             }, box => Ui.Click(box, "No"));
             new SaveAsTXTFileCommand().Run();
-            Assert.Equal(Encoding.UTF8.GetBytes("\uFEFF第一章" + Environment.NewLine + "正文" + Environment.NewLine), File.ReadAllBytes(path));
+            Assert.Equal(Encoding.UTF8.GetBytes("\uFEFF第一章" + Environment.NewLine + "改过的正文" + Environment.NewLine), File.ReadAllBytes(path));
 
             string cancelled = UmdFileTests.TempFile(".txt");
             Ui.Answer(form =>
