@@ -65,6 +65,7 @@ namespace MidaTor
 			// 
 			textBox1.Dock = DockStyle.Fill;
 			textBox1.Multiline = true;
+			textBox1.MaxLength = 0;
 			textBox1.ScrollBars = ScrollBars.Both;
 			textBox1.TabIndex = 0;
 			// 

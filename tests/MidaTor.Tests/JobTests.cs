@@ -287,21 +287,22 @@ namespace MidaTor.Tests
         {
             if (Ui.RanInProgram(this))
                 return;
-            string path = UmdFileTests.TempFile(".txt");
-            File.WriteAllText(path, "原来的文字", Encoding.Default);
+            string path = UmdFileTests.TempFile(".txt"), text = string.Concat(Enumerable.Repeat("原来的文字\r\n", 7000));
+            File.WriteAllText(path, text, Encoding.Default);
             string shown = null;
             Ui.Answer(form =>
             {
                 TextBox box = Ui.All<TextBox>(form).First();
                 shown = box.Text;
-                box.Text = "改过的文字";
+                box.SelectionStart = box.TextLength;
+                Ui.TypeText(box, "TAIL");
                 Ui.Click(form, "保存");
                 Ui.Click(form, "关闭");
             });
             var data = new DataObject(DataFormats.FileDrop, new[] { path });
             Ui.Window.frmMain_DragDrop(Ui.Window, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));
-            Assert.Equal("原来的文字", shown);
-            Assert.Equal("改过的文字", File.ReadAllText(path, Encoding.Default));
+            Assert.Equal(text, shown);
+            Assert.Equal(text + "TAIL", File.ReadAllText(path, Encoding.Default));
         }
 
         [Fact]

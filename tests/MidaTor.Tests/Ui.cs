@@ -106,6 +106,14 @@ namespace MidaTor.Tests
             All<Button>(form).First(b => b.Text.StartsWith(text)).PerformClick();
         }
 
+        /// <summary>Types each character into a control, as the key presses of a user do (WM_CHAR).</summary>
+        public static void TypeText(Control control, string text)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (char c in text)
+                wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0102, (IntPtr)c, IntPtr.Zero) });
+        }
+
         /// <summary>Raises a control's protected On... event method, as a user's action would.</summary>
         public static void Raise(Control control, string method, EventArgs e)
         {
