@@ -126,10 +126,10 @@ namespace MidaTor.Core.FileFormat.UMD
 							case 0x08:_publisher=s;break;
 							case 0x0C:ended=true;break;
 							case 0x81:
+							case 0x82:
 							case 0x83:
-							case 0x84:announced[BitConverter.ToUInt32(file,pos+5)]=type;break;
-							case 0x82:announced[BitConverter.ToUInt32(file,pos+6)]=type;break;
-							case 0x87:announced[BitConverter.ToUInt32(file,pos+length-4)]=type;break;	//页码偏移，读取时跳过
+							case 0x84:
+							case 0x87:announced[BitConverter.ToUInt32(file,pos+length-4)]=type;break;	//预告数据块的功能块以块编号结尾；0x87是页码偏移，读取时跳过
 						}
 						pos+=length;
 					}
