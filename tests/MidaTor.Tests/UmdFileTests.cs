@@ -66,7 +66,9 @@ namespace MidaTor.Tests
         public void PageOffsetChunkAndItsBlockAreSkipped()
         {
             string path = TempFile(".umd");
-            Book("第一章", "甲\r\n乙", "第二章", "丙").WriteFile(path);
+            var book = Book("第一章", "甲\r\n乙", "第二章", "丙");
+            book.Cover = new Bitmap(176, 208);
+            book.WriteFile(path);
             byte[] bytes = File.ReadAllBytes(path);
             var paged = new MemoryStream();
             paged.Write(bytes, 0, bytes.Length - 9);
@@ -79,7 +81,8 @@ namespace MidaTor.Tests
 
             var read = new UMDFileManager();
             read.Read(path);
-            Assert.Equal(("斗破苍穹", 2), (read.Title, read.Chapters.Count));
+            Assert.Equal(("斗破苍穹", "天蚕土豆", 2), (read.Title, read.Author, read.Chapters.Count));
+            Assert.Equal(book.Cover.Size, read.Cover.Size);
             Assert.Equal(("第一章", "甲\r\n乙", "丙"), (read.Chapters[0].Title, read.Chapters[0].Content, read.Chapters[1].Content));
         }
 
