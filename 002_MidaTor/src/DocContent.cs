@@ -262,10 +262,11 @@ namespace MidaTor
         /// <returns></returns>
         private string GetFileName(string fileName)
         {
-            // Example: "C:\books\a.umd" gives "a". The name is expected to contain a dot after the
-            // last separator.
+            // Example: "C:\books\a.umd" gives "a". A name with no dot after the last separator is
+            // kept whole.
             int pos1 = fileName.LastIndexOf(Path.DirectorySeparatorChar);
             int pos2 = fileName.LastIndexOf(".");
+            if (pos2 <= pos1) pos2 = fileName.Length;
             return fileName.Substring(pos1 + 1, pos2 - pos1 - 1);
         }
 
@@ -394,8 +395,8 @@ namespace MidaTor
                     {
                         if (listBox1.SelectedItems.Count < 1)
                             return;
-                        // Removes the item at curChapter from the list box, and the chapter with
-                        // the same title from the book. Afterwards the chapter before the deleted
+                        // Removes the item at curChapter from the list box, and the chapter at the
+                        // same index from the book. Afterwards the chapter before the deleted
                         // one is shown. If the first chapter was deleted, the new first chapter is
                         // shown. If none remain, the text box is cleared and disabled.
                         int index = -1;
@@ -406,7 +407,7 @@ namespace MidaTor
                                 return;
                             index = curChapter;
                             listBox1.Items.RemoveAt(curChapter);
-                            umdFile.Chapters.Remove(ch.Title);
+                            umdFile.Chapters.RemoveAt(index);
                         }
                         index--;
                         if (index < 0)
@@ -439,6 +440,8 @@ namespace MidaTor
                     break;
                 case "Insert":
                     {
+                        // A book with no chapters has none to insert before, so the chapter is added.
+                        if (umdFile.Chapters.Count < 1) goto case "Add";
                         frmChapter frm = new frmChapter();
                         if (frm.ShowDialog() == DialogResult.OK)
                         {
@@ -474,10 +477,9 @@ namespace MidaTor
                         if (frm.ShowDialog() == DialogResult.OK)
                         {                           
                             // The item is removed and reinserted so the list box redraws it with
-                            // the new title. The chapter is removed by its old title, before the
-                            // title changes.
+                            // the new title. The chapter is removed from the book at the same index.
                             listBox1.Items.RemoveAt(tmpindex);
-                            umdFile.Chapters.Remove(ch.Title);
+                            umdFile.Chapters.RemoveAt(tmpindex);
                             ch.Title = frm.ChapterTitle;
                             listBox1.Items.Insert(tmpindex, ch);
                             umdFile.Chapters.Insert(tmpindex, ch);

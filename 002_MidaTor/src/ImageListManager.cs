@@ -42,7 +42,10 @@ namespace MidaTor
 			// name return the same blank image.
 			Bitmap bm=new Bitmap(32,32);
 			if(ico!=null)
+			{
+				bm.Dispose();
 				bm=ico.ToBitmap();
+			}
 			int index=_BarImageList.Images.Add(bm,SystemColors.Control);
 			htResource.Add(ResourceName,index);
 
@@ -60,6 +63,7 @@ namespace MidaTor
 		public void Dispose()
 		{
 			htResource.Clear();
+			_BarImageList.Images.Clear();
 		}
 
 		#endregion

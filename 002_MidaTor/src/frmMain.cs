@@ -120,6 +120,7 @@ namespace MidaTor
 							frmEditFile frm=new frmEditFile();
 							frm.LoadTxtFile(files[i]);
 							frm.ShowDialog();
+							frm.Dispose();
 						}
 						else
 						{

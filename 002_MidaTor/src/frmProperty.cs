@@ -318,7 +318,8 @@ namespace MidaTor
             dlg.Filter = "图像文件(*.bmp;*.jpg;*.gif)|*.bmp;*.jpg;*.gif";
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-                pictureBox1.Image = System.Drawing.Image.FromFile(dlg.FileName);
+                using (Image img = System.Drawing.Image.FromFile(dlg.FileName))
+                    pictureBox1.Image = new Bitmap(img);
                 imageFileName = dlg.FileName;
                 // The 176 x 208 size matches the 176-pixel width that BuildImage uses to centre
                 // the title lines.
@@ -347,13 +348,11 @@ namespace MidaTor
         }
         /// <summary>
         /// Draws the title onto a fresh copy of the cover on every call, so repeated calls (one per
-        /// keystroke in the title box) never stack text. Does nothing when the check box is
-        /// cleared.
+        /// keystroke in the title box) never stack text. When the check box is cleared, only the
+        /// fresh copy is shown.
         /// </summary>
         private void BuildImage()
         {
-            if (!checkBox1.Checked)
-                return;
             if (imageFileName==null)
             {
                 // Clones the image so the drawing does not alter the book's own cover or the
@@ -365,8 +364,12 @@ namespace MidaTor
             }
             else
             {
-                pictureBox1.Image = System.Drawing.Image.FromFile(imageFileName);
+                // A copy in a drawable pixel format; a GIF file loads indexed. The file is closed.
+                using (Image img = System.Drawing.Image.FromFile(imageFileName))
+                    pictureBox1.Image = new Bitmap(img);
             }
+            if (!checkBox1.Checked)
+                return;
             Graphics g = Graphics.FromImage(pictureBox1.Image);
             //将书名分行
             string s="";

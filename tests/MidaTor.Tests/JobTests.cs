@@ -33,6 +33,8 @@ namespace MidaTor.Tests
         {
             if (Ui.RanInProgram(this))
                 return;
+            Ui.Answer(box => Ui.Click(box, "OK"));
+            new PropertyCommand().Run();
             Ui.Answer(form =>
             {
                 Ui.All<TextBox>(form).First(t => t.Name == "txtTitle").Text = "新书";
@@ -42,14 +44,41 @@ namespace MidaTor.Tests
             new NewFileCommand().Run();
 
             Assert.Equal(("新书", "无名"), (Active.UMDFile.Title, Active.UMDFile.Author));
-            var cover = (Bitmap)Active.UMDFile.Cover;
-            Assert.Equal(new Size(176, 208), cover.Size);
-            int white = 0;
-            for (int x = 0; x < 176; x++)
-                for (int y = 0; y < 80; y++)
-                    if (cover.GetPixel(x, y).B > 200)
-                        white++;
-            Assert.True(white > 20, "the title is drawn on the cover");
+            int White()
+            {
+                var cover = (Bitmap)Active.UMDFile.Cover;
+                Assert.Equal(new Size(176, 208), cover.Size);
+                int white = 0;
+                for (int x = 0; x < 176; x++)
+                    for (int y = 0; y < 80; y++)
+                        if (cover.GetPixel(x, y).B > 200)
+                            white++;
+                return white;
+            }
+            Assert.True(White() > 20, "the title is drawn on the cover");
+
+            string gif = UmdFileTests.TempFile(".gif");
+            using (var red = new Bitmap(176, 208))
+            {
+                using (var g = Graphics.FromImage(red))
+                    g.Clear(Color.Red);
+                red.Save(gif, System.Drawing.Imaging.ImageFormat.Gif);
+            }
+            Ui.Answer(form =>
+            {
+                Ui.Answer(files =>
+                {
+                    Ui.All<ComboBox>(files).First(c => c.Text == "").Text = gif;
+                    Ui.Click(files, "Open");
+                });
+                Ui.Click(form, "选择封面");
+                Ui.All<TextBox>(form).First(t => t.Name == "txtTitle").Text = "另一本书";
+                Ui.All<CheckBox>(form).First().Checked = false;
+                Ui.Click(form, "确定");
+            });
+            new PropertyCommand().Run();
+            Assert.Equal("另一本书", Active.UMDFile.Title);
+            Assert.Equal(0, White());
         }
 
         [Fact]
@@ -89,16 +118,17 @@ namespace MidaTor.Tests
             ListBox list = Ui.All<ListBox>(content).First();
             void Press(string tag, string title)
             {
-                Ui.Answer(form =>
-                {
-                    Ui.All<TextBox>(form).First().Text = title ?? "不要";
-                    Ui.Click(form, title == null ? "取消" : "确定");
-                });
+                if (tag != "Del")
+                    Ui.Answer(form =>
+                    {
+                        Ui.All<TextBox>(form).First().Text = title ?? "不要";
+                        Ui.Click(form, title == null ? "取消" : "确定");
+                    });
                 ToolBarButton button = bar.Buttons.Cast<ToolBarButton>().First(b => (string)b.Tag == tag);
                 Ui.Raise(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(button));
             }
 
-            Press("Add", "一");
+            Press("Insert", "一");
             content.ContentTextBox.Text = "甲";
             Press("Add", "三");
             content.ContentTextBox.Text = "丙";
@@ -119,6 +149,14 @@ namespace MidaTor.Tests
             var read = new UMDFileManager();
             read.Read(path);
             Assert.Equal(new[] { "第二章:乙", "三:丙" }, Enumerable.Range(0, read.Chapters.Count).Select(i => read.Chapters[i].Title + ":" + read.Chapters[i].Content));
+
+            Press("Add", "第二章");
+            content.ContentTextBox.Text = "丁";
+            Press("Modify", "四");
+            Press("Add", "三");
+            Press("Del", null);
+            var book = content.UMDFile.Chapters;
+            Assert.Equal(new[] { "第二章:乙", "三:丙", "四:丁" }, Enumerable.Range(0, book.Count).Select(i => book[i].Title + ":" + book[i].Content));
         }
 
         [Fact]
@@ -191,6 +229,14 @@ namespace MidaTor.Tests
             });
             new OpenFileEXCommand().Run();
             Assert.Equal("便条", shown);
+
+            string bare = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".d", "书");
+            Directory.CreateDirectory(Path.GetDirectoryName(bare));
+            UmdFileTests.Book("第一章", "正文").WriteFile(bare);
+            Ui.Answer(error => Ui.Click(error, "OK"));
+            Ui.Window.OpenFiles(new[] { bare });
+            Application.DoEvents();
+            Assert.Equal("书", Active.Text);
         }
 
         [Fact]
@@ -208,17 +254,22 @@ namespace MidaTor.Tests
             if (Ui.RanInProgram(this))
                 return;
             Show(UmdFileTests.Book("第一章", "正文")).ContentTextBox.Text = "改过的正文";
-            string path = UmdFileTests.TempFile(".txt");
-            Ui.Answer(form =>
+            string Export(int encoding)
             {
-                var dialog = (SaveFileDialogWithEncoding)form;
-                Assert.Equal(EncodingType.Unicode, dialog.EncodingType);
-                dialog.FileName = path;
-                Ui.All<ComboBox>(form).First().SelectedIndex = 3;
-                Ui.Click(form, "保存");
-            }, box => Ui.Click(box, "No"));
-            new SaveAsTXTFileCommand().Run();
-            Assert.Equal(Encoding.UTF8.GetBytes("\uFEFF第一章" + Environment.NewLine + "改过的正文" + Environment.NewLine), File.ReadAllBytes(path));
+                string path = UmdFileTests.TempFile(".txt");
+                Ui.Answer(form =>
+                {
+                    var dialog = (SaveFileDialogWithEncoding)form;
+                    Assert.Equal(EncodingType.Unicode, dialog.EncodingType);
+                    dialog.FileName = path;
+                    Ui.All<ComboBox>(form).First().SelectedIndex = encoding;
+                    Ui.Click(form, "保存");
+                }, box => Ui.Click(box, "No"));
+                new SaveAsTXTFileCommand().Run();
+                return path;
+            }
+            Assert.Equal(Encoding.UTF8.GetBytes("\uFEFF第一章" + Environment.NewLine + "改过的正文" + Environment.NewLine), File.ReadAllBytes(Export(3)));
+            Assert.Contains("第一章" + Environment.NewLine + "改过的正文", File.ReadAllText(Export((int)EncodingType.Ansi), Encoding.Default));
 
             string cancelled = UmdFileTests.TempFile(".txt");
             Ui.Answer(form =>

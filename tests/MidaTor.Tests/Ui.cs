@@ -40,9 +40,12 @@ namespace MidaTor.Tests
             using (var p = Process.Start(start))
             {
                 p.StandardOutput.ReadToEndAsync();
-                string error = p.StandardError.ReadToEndAsync().Result;
-                Assert.True(p.WaitForExit(120000), "the program did not end");
-                Assert.True(p.ExitCode == 0, error);
+                var error = p.StandardError.ReadToEndAsync();
+                bool ended = p.WaitForExit(120000);
+                if (!ended)
+                    p.Kill();
+                Assert.True(ended, "the program did not end");
+                Assert.True(p.ExitCode == 0, error.Result);
             }
             return true;
         }

@@ -137,7 +137,7 @@ namespace MidaTor.Commands
                 // Collapses a line break followed by blank, tab or line-break characters and then
                 // another line break into a single CRLF. For example, "a\r\n  \r\n\r\nb" becomes
                 // "a\r\nb".
-                s = Regex.Replace(s, @"(\r\n[\r|\n|\t| ]*\r\n)|(\n[\r|\n|\t| ]*\n)", "\r\n");
+                s = Regex.Replace(s, @"(\r\n[\r\n\t ]*\r\n)|(\n[\r\n\t ]*\n)", "\r\n");
                 frmMain.GetInstance().ActiveContent.UMDFile.Chapters[i].Content = s;
             }
             frmMain.GetInstance().ActiveContent.LoadChapterToTextBox();

@@ -10,8 +10,14 @@ namespace MidaTor.Commands
 		#region ICommand Members
 		public void Run()
 		{
-			// Throws when no book is open; nothing here catches that.
-			frmMain.GetInstance().ActiveContent.ShowProperty();
+			try
+			{
+				frmMain.GetInstance().ActiveContent.ShowProperty();
+			}
+			catch(System.Exception ex)
+			{
+				Toolkit.ShowError(ex);
+			}
 		}
 		#endregion
 	}

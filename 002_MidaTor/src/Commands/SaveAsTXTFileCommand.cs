@@ -28,9 +28,8 @@ namespace MidaTor.Commands
 					// Starts as the system default code page; a choice matching none of the cases
 					// below keeps it.
 					Encoding e=System.Text.Encoding.Default;
-					// Ansi is mapped to ASCII, so characters outside ASCII are not written as
-					// themselves.
-					if(dlg.EncodingType==EncodingType.Ansi)e=Encoding.ASCII;
+					// Ansi is the system default code page, so Chinese text is written as itself.
+					if(dlg.EncodingType==EncodingType.Ansi)e=Encoding.Default;
 					if(dlg.EncodingType==EncodingType.Unicode)e=System.Text.Encoding.Unicode;
 					if(dlg.EncodingType==EncodingType.BigEndianUnicode)e=System.Text.Encoding.BigEndianUnicode;
 					if(dlg.EncodingType==EncodingType.UTF8)e=Encoding.UTF8;
