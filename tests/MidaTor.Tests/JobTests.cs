@@ -268,7 +268,7 @@ namespace MidaTor.Tests
                 new SaveAsTXTFileCommand().Run();
                 return path;
             }
-            Assert.Equal(Encoding.UTF8.GetBytes("\uFEFF第一章" + Environment.NewLine + "改过的正文" + Environment.NewLine), File.ReadAllBytes(Export(3)));
+            Assert.Equal(Encoding.UTF8.GetBytes("\uFEFF第一章" + Environment.NewLine + "改过的正文" + Environment.NewLine), File.ReadAllBytes(Export((int)EncodingType.UTF8)));
             Assert.Contains("第一章" + Environment.NewLine + "改过的正文", File.ReadAllText(Export((int)EncodingType.Ansi), Encoding.Default));
 
             string cancelled = UmdFileTests.TempFile(".txt");
