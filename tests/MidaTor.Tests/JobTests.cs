@@ -28,6 +28,9 @@ namespace MidaTor.Tests
         private static string[] Lines(DocContent content) =>
             Enumerable.Range(0, content.UMDFile.Chapters.Count).Select(i => content.UMDFile.Chapters[i].Content).ToArray();
 
+        private static string[] Listed(Chapters chapters) =>
+            Enumerable.Range(0, chapters.Count).Select(i => chapters[i].Title + ":" + chapters[i].Content).ToArray();
+
         [Fact]
         public void NewBookGetsThePlaceholderCoverWithItsTitleDrawnOn()
         {
@@ -104,8 +107,7 @@ namespace MidaTor.Tests
             new ImportMultTxtFileCommand().Run();
 
             Assert.Equal("合集", Active.Text);
-            var chapters = Active.UMDFile.Chapters;
-            Assert.Equal(new[] { "第一章:甲", "第二章:乙", "第十章:癸" }, Enumerable.Range(0, chapters.Count).Select(i => chapters[i].Title + ":" + chapters[i].Content));
+            Assert.Equal(new[] { "第一章:甲", "第二章:乙", "第十章:癸" }, Listed(Active.UMDFile.Chapters));
         }
 
         [Fact]
@@ -148,15 +150,14 @@ namespace MidaTor.Tests
             content.SaveFile();
             var read = new UMDFileManager();
             read.Read(path);
-            Assert.Equal(new[] { "第二章:乙", "三:丙" }, Enumerable.Range(0, read.Chapters.Count).Select(i => read.Chapters[i].Title + ":" + read.Chapters[i].Content));
+            Assert.Equal(new[] { "第二章:乙", "三:丙" }, Listed(read.Chapters));
 
             Press("Add", "第二章");
             content.ContentTextBox.Text = "丁";
             Press("Modify", "四");
             Press("Add", "三");
             Press("Del", null);
-            var book = content.UMDFile.Chapters;
-            Assert.Equal(new[] { "第二章:乙", "三:丙", "四:丁" }, Enumerable.Range(0, book.Count).Select(i => book[i].Title + ":" + book[i].Content));
+            Assert.Equal(new[] { "第二章:乙", "三:丙", "四:丁" }, Listed(content.UMDFile.Chapters));
         }
 
         [Fact]
