@@ -40,12 +40,7 @@ namespace MidaTor
 			Icon ico=Resources.MyResourceManager.GetInstance().GetIconResource(ResourceName);
 			// A missing icon still takes a slot and its index is cached, so later lookups of that
 			// name return the same blank image.
-			Bitmap bm=new Bitmap(32,32);
-			if(ico!=null)
-			{
-				bm.Dispose();
-				bm=ico.ToBitmap();
-			}
+			Bitmap bm=(ico!=null)?ico.ToBitmap():new Bitmap(32,32);
 			int index=_BarImageList.Images.Add(bm,SystemColors.Control);
 			htResource.Add(ResourceName,index);
 
