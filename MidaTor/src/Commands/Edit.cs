@@ -10,7 +10,7 @@ namespace MidaTor.Commands
     public class UndoCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         /// <summary>
         /// The edit commands act on the text box of the document that is active in the main window.
@@ -29,7 +29,7 @@ namespace MidaTor.Commands
     public class RedoCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
@@ -45,7 +45,7 @@ namespace MidaTor.Commands
     public class CopyCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
@@ -61,7 +61,7 @@ namespace MidaTor.Commands
     public class CutCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
@@ -77,7 +77,7 @@ namespace MidaTor.Commands
     public class PasteCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
@@ -93,7 +93,7 @@ namespace MidaTor.Commands
     public class SelectAllCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
@@ -109,7 +109,7 @@ namespace MidaTor.Commands
     public class AutoFormatCommant : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
@@ -124,7 +124,7 @@ namespace MidaTor.Commands
     public class DelBlankLineCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
@@ -152,7 +152,7 @@ namespace MidaTor.Commands
     public class AboutCommand : ICommand
     {
 
-        #region ICommand ??
+        #region ICommand Members
 
         public void Run()
         {
