@@ -20,7 +20,6 @@ namespace MidaTor.Commands
 				// Any result other than Cancel is taken as a chosen file.
 				if(dlg.ShowDialog()!=DialogResult.Cancel)
 				{
-					string filename=dlg.FileName;
 					DocContent content=new DocContent(dlg.FileName);
 					frmMain.GetInstance().ShowContent(content);	
 				}

@@ -18,14 +18,11 @@ namespace MidaTor.Commands
 			    dlg.AddExtension=true;
 			    dlg.CheckFileExists=false;
 			    dlg.InitialDirectory=frmMain.GetInstance().CurFolder;
-			    string fn="";
 			    dlg.Filter="UMD文件(*.UMD)|*.umd";
 				if(dlg.ShowDialog()!=DialogResult.Cancel)
 				{
 					// Sets the file name before saving, so later plain saves write to the new
 					// path.
-					fn=dlg.FileName;
-					frmMain.GetInstance().ActiveContent.FileName=fn;
 					frmMain.GetInstance().ActiveContent.FileName=dlg.FileName;
 					frmMain.GetInstance().ActiveContent.SaveFile();
 				}
