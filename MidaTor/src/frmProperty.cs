@@ -47,7 +47,7 @@ namespace MidaTor
             //
             InitializeComponent();
 
-            pictureBox1.Image = (Image)MidaTor.Resources.MyResourceManager.GetInstance().GetImageResource("Cover");
+            pictureBox1.Image = MidaTor.Resources.MyResourceManager.GetInstance().GetImageResource("Cover");
         }
         /// <summary>
         /// Copies the book's current fields into the controls. The built-in "Cover" resource is
@@ -68,7 +68,7 @@ namespace MidaTor
             if (umdFile.Cover != null)
                 pictureBox1.Image = UMDFile.Cover;
             else
-                pictureBox1.Image = (Image)MidaTor.Resources.MyResourceManager.GetInstance().GetImageResource("Cover");
+                pictureBox1.Image = MidaTor.Resources.MyResourceManager.GetInstance().GetImageResource("Cover");
         }
 
         /// <summary>
