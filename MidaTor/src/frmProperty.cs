@@ -269,7 +269,7 @@ namespace MidaTor
             btnSelect.Size = new Size(73, 30);
             btnSelect.TabIndex = 4;
             btnSelect.Text = "选择封面";
-            btnSelect.Click += new EventHandler(button1_Click);
+            btnSelect.Click += new EventHandler(btnSelect_Click);
             // 
             // checkBox1
             // 
@@ -312,7 +312,7 @@ namespace MidaTor
         /// Lets the user pick a cover image file. The path is kept so BuildImage can reload the
         /// unmarked file before drawing the title again.
         /// </summary>
-        private void button1_Click(object sender, System.EventArgs e)
+        private void btnSelect_Click(object sender, System.EventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = "图像文件(*.bmp;*.jpg;*.gif)|*.bmp;*.jpg;*.gif";
