@@ -15,7 +15,7 @@ namespace MidaTor
 		#region 声明
 		private AddinInterface.MenuCommandInfo _MenuInfo; //菜单对象
 		private object _item; //菜单项
-		private object cmd;//监听对象
+		private object statu;//监听对象
 		#endregion
 
 		public AddinInterface.MenuCommandInfo MenuInfo
@@ -39,15 +39,15 @@ namespace MidaTor
 			// An empty status name means the item is never bound and keeps its first state.
 			if(_MenuInfo.Statu.Length>0)
 			{
-				cmd=Core.StatusManager.GetInstance().GetStatu(_MenuInfo.Statu);
-				if(cmd==null)
+				statu=Core.StatusManager.GetInstance().GetStatu(_MenuInfo.Statu);
+				if(statu==null)
 				{
 					throw new Exception("不能创建" + _MenuInfo.Statu + "类的实例!");
 				}
 
-				if(cmd is AddinInterface.IStatus)
+				if(statu is AddinInterface.IStatus)
 				{
-					((AddinInterface.IStatus)cmd).StatuChanged+=new EventHandler(MenuStatu_StatuChanged);
+					((AddinInterface.IStatus)statu).StatuChanged+=new EventHandler(MenuStatu_StatuChanged);
 				}
 				else
 				{
@@ -67,20 +67,20 @@ namespace MidaTor
 		{
 			if(_item is MenuItem)
 			{
-				((MenuItem)_item).Enabled=((AddinInterface.IStatus)cmd).Enable;
-				((MenuItem)_item).Visible=((AddinInterface.IStatus)cmd).Visuable;
+				((MenuItem)_item).Enabled=((AddinInterface.IStatus)statu).Enable;
+				((MenuItem)_item).Visible=((AddinInterface.IStatus)statu).Visuable;
 			}
 
 			if(_item is ToolBar)
 			{
-				((ToolBar)_item).Enabled=((AddinInterface.IStatus)cmd).Enable;
-				((ToolBar)_item).Visible=((AddinInterface.IStatus)cmd).Visuable;
+				((ToolBar)_item).Enabled=((AddinInterface.IStatus)statu).Enable;
+				((ToolBar)_item).Visible=((AddinInterface.IStatus)statu).Visuable;
 			}
 
 			if(_item is ToolBarButton)
 			{
-				((ToolBarButton)_item).Enabled=((AddinInterface.IStatus)cmd).Enable;
-				((ToolBarButton)_item).Visible=((AddinInterface.IStatus)cmd).Visuable;
+				((ToolBarButton)_item).Enabled=((AddinInterface.IStatus)statu).Enable;
+				((ToolBarButton)_item).Visible=((AddinInterface.IStatus)statu).Visuable;
 			}
 		}
 		#endregion
