@@ -78,8 +78,7 @@ namespace MidaTor
             //
             //bar
             //
-            ImageList il=ImageListManager.GetInstance().BarImageList;
-            bar.ImageList = il;
+            bar.ImageList = ImageListManager.GetInstance().BarImageList;
             ToolBarButton add = new ToolBarButton();
             add.ImageIndex = ImageListManager.GetInstance().GetImageIndex("AddIcon");
             // These tag strings are matched in bar_ButtonClick and must stay identical there.

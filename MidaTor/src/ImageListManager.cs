@@ -49,8 +49,7 @@ namespace MidaTor
 
 		public int AddImage(Image image)
 		{
-			int index=_BarImageList.Images.Add(image,Color.Transparent);
-			return index;
+			return _BarImageList.Images.Add(image,Color.Transparent);
 		}
 
 		#region IDisposable Members

@@ -198,8 +198,7 @@ namespace MidaTor
 			
 			try 
 			{
-				Shortcut shortcut = (Shortcut) System.Enum.Parse(typeof(Shortcut), shortcutString);
-				return shortcut;
+				return (Shortcut) System.Enum.Parse(typeof(Shortcut), shortcutString);
 			} 
 				catch (Exception ex) 
 			{
