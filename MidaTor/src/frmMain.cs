@@ -294,7 +294,7 @@ namespace MidaTor
 				}
 				// The MenuStatu is not stored; it stays alive through its handler on the status
 				// object, which keeps the item in step.
-				MenuStatu ms=new MenuStatu(mci,mi);
+				new MenuStatu(mci,mi);
 				mainMenu1.MenuItems.Add(mi);
 			}
 		}
@@ -362,7 +362,7 @@ namespace MidaTor
 				mi.Visible=Core.StatusManager.GetInstance().GetStatu(mci.Statu).Visuable;
 			}
 
-			MenuStatu ms=new MenuStatu(mci,mi);
+			new MenuStatu(mci,mi);
 			
 			return mi;
 		}
@@ -392,7 +392,7 @@ namespace MidaTor
 					bt.Tag=mci.ChildMenu[i];
 					bt.ImageIndex=ImageListManager.GetInstance().GetImageIndex(mci.ChildMenu[i].IconName);
 				}
-				MenuStatu ms=new MenuStatu(mci.ChildMenu[i],bt);
+				new MenuStatu(mci.ChildMenu[i],bt);
 				htToolBar.Add(mci.ChildMenu[i].ID,bt);
 				bar.Buttons.Add(bt);
 				if(mci.ChildMenu[i].Statu.Length>0)
@@ -405,7 +405,7 @@ namespace MidaTor
 			// One handler serves every button; the command to run comes from the MenuCommandInfo
 			// kept in the button's Tag.
 			bar.ButtonClick+=new ToolBarButtonClickEventHandler(bar_ButtonClick);
-			MenuStatu m2=new MenuStatu(mci,bar);
+			new MenuStatu(mci,bar);
 			return bar;
 		}
 		#endregion
